@@ -1,0 +1,27 @@
+using System;
+
+namespace Ixdalin.MapView.Core.Annotations
+{
+  [Flags]
+  public enum ImplicitUseKindFlags
+  {
+    /// <summary>
+    /// Default is Access, Assign and fixed-signature instantiation: 1 + 2 + 4 = 7.
+    /// </summary>
+    Default = Access | Assign | InstantiatedWithFixedConstructorSignature,
+    Access = 1,
+    Assign = 2,
+    InstantiatedWithFixedConstructorSignature = 4,
+    InstantiatedNoFixedConstructorSignature = 8,
+  }
+
+
+  [Flags]
+  public enum ImplicitUseTargetFlags
+  {
+    Default = Itself,
+    Itself = 1,
+    Members = 2,
+    WithMembers = Itself | Members
+  }
+}

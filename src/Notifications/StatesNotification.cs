@@ -1,0 +1,36 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Ixdalin.MapView.Core.Authorization;
+using Ixdalin.MapView.Core.Policies;
+using Serilog;
+
+namespace Ixdalin.MapView.Core.Notifications
+{
+    /// <summary>
+    /// Delivers live state updates by opening a states subscription on the current session's
+    /// client; subscription lifetime is governed by the base service and the policy passed in.
+    /// </summary>
+    public class StatesNotification : NotificationService<global::Ixdalin.MapView.Client.Models.State>, IStatesNotification, IModuleService
+    {
+        private readonly ISessionProvider _sessionProvider;
+
+        public StatesNotification(IMapViewPolicy policy, ISessionProvider sessionProvider)
+            : base(policy)
+        {
+            _sessionProvider = sessionProvider;
+        }
+
+        /// <summary>
+        /// Reads the session at call time, so each new subscription uses whichever session is
+        /// current then.
+        /// </summary>
+        protected override async Task<IAsyncDisposable> CreateSubscriptionAsync(CancellationToken cancellationToken)
+        {
+            var session = _sessionProvider.CurrentSession;
+            return await session.Client.SubscribeStatesAsync(cancellationToken);
+        }
+
+        private static readonly ILogger _logger = Log.ForContext<StatesNotification>();
+    }
+}

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Ixdalin.MapView.Core.Annotations;
+using JetBrains.Annotations;
 
 namespace Ixdalin.MapView.Core
 {

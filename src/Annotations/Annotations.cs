@@ -6,6 +6,7 @@
 namespace Ixdalin.MapView.Core.Annotations
 {
     using System;
+    using JetBrains.Annotations;
 
     /// <summary>
     /// Analyzer annotations matched by name; they have no effect at run time.

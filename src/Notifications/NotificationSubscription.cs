@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Ixdalin.MapView.Core.Annotations;
+using JetBrains.Annotations;
 
 namespace Ixdalin.MapView.Core.Notifications
 {

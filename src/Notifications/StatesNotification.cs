@@ -27,8 +27,8 @@ namespace Ixdalin.MapView.Core.Notifications
         /// </summary>
         protected override async Task<IAsyncDisposable> CreateSubscriptionAsync(CancellationToken cancellationToken)
         {
-            var session = _sessionProvider.CurrentSession;
-            return await session.Client.SubscribeStatesAsync(cancellationToken);
+            var session = _sessionProvider.GetCurrentSession();
+            return await session.MapViewClient.SubscribeStatesAsync(OnNotificationAsync, OnClosedAsync, cancellationToken);
         }
 
         private static readonly ILogger _logger = Log.ForContext<StatesNotification>();

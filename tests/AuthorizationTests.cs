@@ -63,6 +63,11 @@ namespace Ixdalin.MapView.Core.Tests
 
                 Assert.NotEqual(login.AccessToken, refreshed);
                 Assert.Equal("alice", new JwtSecurityTokenHandler().ReadJwtToken(refreshed).Subject);
+
+                // The timer's refresh one minute after start fails; the process lives on and the next caller sees the failure.
+                _authority.Dispose();
+                await Task.Delay(TimeSpan.FromSeconds(60));
+                await Assert.ThrowsAsync<SecurityException>(() => provider.GetAccessTokenAsync());
             }
         }
 

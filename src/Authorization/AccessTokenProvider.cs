@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Ixdalin.MapView.Core.Constants;
+using Serilog;
 
 namespace Ixdalin.MapView.Core.Authorization
 {
@@ -11,6 +12,7 @@ namespace Ixdalin.MapView.Core.Authorization
     /// </summary>
     public sealed class AccessTokenProvider : IAccessTokenProvider, IDisposable
     {
+        private static readonly ILogger _logger = Log.ForContext<AccessTokenProvider>();
         private readonly CachedToken _cachedToken;
         private readonly IModuleOptionsProvider _optionsProvider;
         private readonly IAmsRefreshClient _refreshClient;
@@ -83,12 +85,20 @@ namespace Ixdalin.MapView.Core.Authorization
         }
 
         /// <summary>
-        /// async void: an exception thrown by a refresh here is not observed by any caller.
+        /// async void: a failed refresh is logged here, as no caller observes it; the next caller
+        /// tries again and sees the failure.
         /// </summary>
         private async void RefreshTimerCallback(object state)
         {
-            // Ensure that the access token is always sufficient valid to be used by gRPC requests.
-            await GetAccessTokenAsync();
+            try
+            {
+                // Ensure that the access token is always sufficient valid to be used by gRPC requests.
+                await GetAccessTokenAsync();
+            }
+            catch (Exception e)
+            {
+                _logger.Warning(e, "Timed access token refresh failed: {Message}", e.Message);
+            }
         }
 
         /// <summary>

@@ -335,6 +335,7 @@ namespace Ixdalin.MapView.Core.Notifications
         private void ScheduleReconnect()
         {
             ReconnectTask pendingTask = null;
+            ReconnectTask reconnectTask = null;
 
             // If a reconnect is still running, the new one first cancels it and waits for it to
             // finish, so two reconnects never open streams at the same time.
@@ -349,7 +350,7 @@ namespace Ixdalin.MapView.Core.Notifications
             var cancellationTokenSource = new CancellationTokenSource();
             // The local function starts running at once, synchronously up to its first await, and
             // the ReconnectTask is assigned afterwards.
-            _reconnectTask = new ReconnectTask(Task(pendingTask, cancellationTokenSource.Token), cancellationTokenSource);
+            _reconnectTask = reconnectTask = new ReconnectTask(Task(pendingTask, cancellationTokenSource.Token), cancellationTokenSource);
 
             async Task Task(ReconnectTask pendingTask, CancellationToken cancellationToken)
             {
@@ -366,8 +367,11 @@ namespace Ixdalin.MapView.Core.Notifications
                 finally
                 {
                     // The field is cleared when the task finishes, even if it fails, so a later
-                    // close can schedule a fresh reconnect.
-                    _reconnectTask = null;
+                    // close can schedule a fresh reconnect; a newer reconnect held there stays.
+                    if (_reconnectTask == reconnectTask)
+                    {
+                        _reconnectTask = null;
+                    }
                 }
             }
         }

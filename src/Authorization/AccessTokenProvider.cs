@@ -77,11 +77,10 @@ namespace Ixdalin.MapView.Core.Authorization
         /// </summary>
         private Task<AmsRefreshResult> RefreshTokenAsync()
         {
-            var authority = _optionsProvider.GetOptionValue("AuthorityUriAddress");
-            const string clientSecret = null; // This is a native client, so it has no secret.
+            var authority = _optionsProvider.GetOptionValue(OptionConstants.AuthorityUriOptionName);
 
             return _refreshClient.RefreshTokenAsync(authority,
-                MapViewConstants.ClientId, clientSecret, _cachedToken.RefreshToken);
+                MapViewConstants.ClientId, MapViewConstants.ClientSecret, _cachedToken.RefreshToken);
         }
 
         /// <summary>

@@ -206,8 +206,7 @@ namespace Ixdalin.MapView.Core.Authorization
             var tokenHandler = new System.IdentityModel.Tokens.Jwt.JwtSecurityTokenHandler();
             var jsonToken = tokenHandler.ReadJwtToken(accessToken);
             var identity = new System.Security.Claims.ClaimsIdentity(jsonToken.Claims);
-            var princiapl = new System.Security.Claims.ClaimsPrincipal(identity);
-            return princiapl;
+            return new System.Security.Claims.ClaimsPrincipal(identity);
         }
     }
 

@@ -69,13 +69,13 @@ namespace Ixdalin.MapView.Core.Notifications
         private static bool IsSelf(IDictionary<string, string> context, string selfId)
         {
             // Extract client identifier from notification context.
-            if (context is null || !context.TryGetValue("ClientIdentifier", out var clientAssignment))
+            if (context is null || !context.TryGetValue("ClientIdentifier", out var clientIdentifier))
             {
                 return false;
             }
 
             // selfId must be non-null here, otherwise this throws.
-            return selfId.Equals(clientAssignment); // Is "self" notification.     
+            return selfId.Equals(clientIdentifier); // Is "self" notification.     
         }
     }
 }

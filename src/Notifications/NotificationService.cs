@@ -320,7 +320,7 @@ namespace Ixdalin.MapView.Core.Notifications
 
         private async Task StopReconnectAsync()
         {
-            if ((_reconnectTask == null))
+            if (_reconnectTask == null)
             {
                 return;
             }
@@ -350,9 +350,9 @@ namespace Ixdalin.MapView.Core.Notifications
             var cancellationTokenSource = new CancellationTokenSource();
             // The local function starts running at once, synchronously up to its first await, and
             // the ReconnectTask is assigned afterwards.
-            _reconnectTask = reconnectTask = new ReconnectTask(Task(pendingTask, cancellationTokenSource.Token), cancellationTokenSource);
+            _reconnectTask = reconnectTask = new ReconnectTask(ReconnectAsync(pendingTask, cancellationTokenSource.Token), cancellationTokenSource);
 
-            async Task Task(ReconnectTask pendingTask, CancellationToken cancellationToken)
+            async Task ReconnectAsync(ReconnectTask pendingTask, CancellationToken cancellationToken)
             {
                 if (pendingTask != null)
                 {

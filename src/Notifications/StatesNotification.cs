@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using Ixdalin.MapView.Client.Models;
 using Ixdalin.MapView.Core.Authorization;
 using Ixdalin.MapView.Core.Policies;
 using Serilog;
@@ -11,7 +12,7 @@ namespace Ixdalin.MapView.Core.Notifications
     /// Delivers live state updates by opening a states subscription on the current session's
     /// client; subscription lifetime is governed by the base service and the policy passed in.
     /// </summary>
-    public class StatesNotification : NotificationService<global::Ixdalin.MapView.Client.Models.State>, IStatesNotification, IModuleService
+    public class StatesNotification : NotificationService<State>, IStatesNotification, IModuleService
     {
         private readonly ISessionProvider _sessionProvider;
 

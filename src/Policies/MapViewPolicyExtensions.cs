@@ -22,7 +22,7 @@ namespace Ixdalin.MapView.Core.Policies
         /// <param name="cancellationToken">The optional cancellation token.</param>
         /// <returns>Returns the task result.</returns>
         /// <exception cref="ArgumentNullException">When the policy is null.</exception>
-        /// <exception cref="Exception">When exception pass thound or retry policy has given up.</exception>
+        /// <exception cref="Exception">When exception pass through or retry policy has given up.</exception>
         public static Task<TResult> ReconnectAsync<TResult>(this IMapViewPolicy policy, Func<Task<TResult>> action, string userFriendlyMessage, CancellationToken cancellationToken = default)
         {
             // These helpers check only the policy. A null action fails only when the policy
@@ -49,7 +49,7 @@ namespace Ixdalin.MapView.Core.Policies
         /// <param name="cancellationToken">The optional cancellation token.</param>
         /// <returns>Returns the task.</returns>
         /// <exception cref="ArgumentNullException">When the policy is null.</exception>
-        /// <exception cref="Exception">When exception pass thound or retry policy has given up.</exception>
+        /// <exception cref="Exception">When exception pass through or retry policy has given up.</exception>
         public static Task ReconnectAsync(this IMapViewPolicy policy, Func<Task> action, string userFriendlyMessage, CancellationToken cancellationToken = default)
         {
             if (policy == null)
@@ -76,7 +76,7 @@ namespace Ixdalin.MapView.Core.Policies
         /// <param name="userFriendlyMessage">The user friendly message in case of retried failure.</param>
         /// <returns>Returns the task result.</returns>
         /// <exception cref="ArgumentNullException">When the policy is null.</exception>
-        /// <exception cref="Exception">When exception pass thound or retry policy has given up.</exception>
+        /// <exception cref="Exception">When exception pass through or retry policy has given up.</exception>
         public static Task<TResult> ExecuteAsync<TResult>(this IMapViewPolicy policy, Func<Task<TResult>> action, string userFriendlyMessage)
         {
             if (policy == null)
@@ -98,7 +98,7 @@ namespace Ixdalin.MapView.Core.Policies
         /// <param name="userFriendlyMessage">The user friendly message in case of retried failure.</param>
         /// <returns>Returns the task.</returns>
         /// <exception cref="ArgumentNullException">When the policy is null.</exception>
-        /// <exception cref="Exception">When exception pass thound or retry policy has given up.</exception>
+        /// <exception cref="Exception">When exception pass through or retry policy has given up.</exception>
         public static Task ExecuteAsync(this IMapViewPolicy policy, Func<Task> action, string userFriendlyMessage)
         {
             if (policy == null)
